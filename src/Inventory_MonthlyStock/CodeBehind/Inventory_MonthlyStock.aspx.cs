@@ -409,7 +409,7 @@ public partial class Inventory_MonthlyStock : System.Web.UI.Page
     {
             string langPath = "Language_03.xml";
             string fullPath = Request.PhysicalApplicationPath;
-            fullPath = fullPath + "\\Resources\\" + langPath;
+            fullPath = Path.Combine(fullPath, "Resources", langPath);
 
             List <Language_Data> Lang = new List<Language_Data>();
             Lang = pRoMiSeLanguage.pRoMiSeLanguage.ListLangInfo(20003, 1, -1, langId, fullPath);            
