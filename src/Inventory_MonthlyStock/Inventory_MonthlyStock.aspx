@@ -5,6 +5,12 @@
 <body>
 <form id="form1" runat="server">
 <asp:Literal ID="Require_Var" runat="server" />
+<script type="text/javascript">
+// After an import: the page's exports and import work on the imported document
+function displayMaterial() {
+    document.getElementById('DocumentID').value = new URLSearchParams(location.search).get('DocumentID');
+}
+</script>
 <asp:HiddenField ID="DocumentID" runat="server" Value="0" />
 <asp:HiddenField ID="enableBtnApprove" runat="server" />
 <h2><asp:Label ID="lbl_1_1" runat="server" /></h2>
