@@ -61,6 +61,10 @@ check "export stock count sheet" '"Code","Name","Count","Unit"' '"M002","Milk","
 
 post "$IDS" btnExportStock --form-string DocumentID=3
 check "export a stock count document" '"1","M001","Coffee Beans","3.50","3.20","-0.30","kg"' '"2","M002","Milk","10.00","0.00","-10.00","l"'
+sql "INSERT INTO Document VALUES (8, 1, 7, 1, CURDATE())"
+post "$IDS" btnExportStock --form-string DocumentID=8
+sql "DELETE FROM Document WHERE DocumentID=8"
+check "export a document with no lines" '"No.","Code","Name","Stock","Count","Difference","Unit"' '!"1"' '!Error'
 sql "INSERT INTO DocDetailTemp VALUES (3, 1, 2, 9, 10, 'l')"
 post "$IDS" btnExportStock --form-string DocumentID=3
 sql "DELETE FROM DocDetailTemp"

@@ -262,7 +262,7 @@ public partial class Inventory_MonthlyStock : System.Web.UI.Page
 
             selCmd = new MySqlCommand("SELECT a.DocumentStatus, b.ProductDiscount, b.ProductAmount, b.UnitName, c.MaterialCode, c.MaterialName " +
                 " FROM Document a " +
-                " LEFT JOIN " + (useTemp ? " DocDetailTemp " : " DocDetail ")+ " b " +
+                " INNER JOIN " + (useTemp ? " DocDetailTemp " : " DocDetail ")+ " b " +
                 " ON a.DocumentID=b.DocumentID " +
                 " AND a.ShopID=b.ShopID " +
                 " LEFT JOIN Materials c " +
