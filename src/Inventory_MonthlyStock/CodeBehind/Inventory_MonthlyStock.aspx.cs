@@ -362,7 +362,7 @@ public partial class Inventory_MonthlyStock : System.Web.UI.Page
         DateDropdownItem.CreateDateDropdownList(ref ddlDateFrom);
         DateDropdownItem.CreateDateDropdownList(ref ddlDateTo);
         ddlDateFrom.SelectedValue = "1";
-        ddlDateTo.SelectedValue = String.Format("{0:0}", DateTime.DaysInMonth(DateTime.Now.Year, DateTime.Now.Month)); ;        
+        ddlDateTo.SelectedValue = String.Format("{0:0}", DateTime.DaysInMonth(DateTime.Now.Year, DateTime.Now.Month));        
 
         DateDropdownItem.CreateMonthDropdownList(ref ddlCountStockMonth);        
         DateDropdownItem.CreateMonthDropdownList(ref ddlMonthFrom);
